@@ -165,6 +165,7 @@ LV_API libLV_OnRenderLine(void) { lv.line = !lv.line; return 0; }
 
 LV_API libLV_OnRenderSkeletonLine(void) { lv.skeletonLine = !lv.skeletonLine; return 0; }
 LV_API libLV_OnRenderSkeletonSurfacevertex(void) { lv.skeletonSurfacevertex = !lv.skeletonSurfacevertex; return 0; }
+
 LV_API libLV_SetClipPlane(int isClipPlane) { lv.clipPlane = isClipPlane; return 0; }
 
 LV_API libLV_SetGLViewPosition(int viewPosition) { lv.viewPosition = viewPosition; return 0; }
