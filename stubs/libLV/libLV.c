@@ -74,6 +74,12 @@ static int count_lines(const char *text, char key)
     return n;
 }
 
+static char *copy_text(const char *text)
+{
+    char *copy = malloc(strlen(text) + 1);
+    return copy ? strcpy(copy, text) : NULL;
+}
+
 static void report(lv_callback callback, int a, int b, const char *text)
 {
     if (callback) callback(a, b, text);
@@ -88,8 +94,7 @@ static int open_model(char *text)
     free(lv.model);
     free(lv.resetModel);
     lv.model = text;
-    lv.resetModel = malloc(strlen(text) + 1);
-    if (lv.resetModel) strcpy(lv.resetModel, text);
+    lv.resetModel = copy_text(text);
     n = count_lines(text, 'o');
     lv.frameCount = n > 0 ? n : 1;
     lv.frame = 0;
@@ -142,9 +147,7 @@ LV_API libLV_OnOpenCache(void) { return open_model(read_text(CACHE_FILE)); }
 
 LV_API libLV_OnReadResetCache(void)
 {
-    char *text;
-    if (!lv.resetModel || !(text = malloc(strlen(lv.resetModel) + 1))) return 1;
-    return open_model(strcpy(text, lv.resetModel));
+    return lv.resetModel ? open_model(copy_text(lv.resetModel)) : 1;
 }
 
 LV_API libLV_SetTopologyType(char topologyType) { lv.topologyType = topologyType; return 0; }
