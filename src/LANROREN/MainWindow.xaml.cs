@@ -427,7 +427,7 @@ namespace LANROREN
 			btnReset.IsEnabled = true;
 
 			// 四角トグル(頂点以下を追加)
-			ToggleButton[] dummy = new ToggleButton[]
+			ToggleButton[] topologyButtons = new ToggleButton[]
 			{
 				checkAdd,
 				checkConnect,
@@ -437,7 +437,7 @@ namespace LANROREN
 
 
 			for (int i = 0; i < 4; i++) {
-				dummy[i].IsChecked = false;
+				topologyButtons[i].IsChecked = false;
 			}
 			// Each open or reset clears the topology mode and tells the library.
 			m_curtopologyType = 0;		// 機能なし
@@ -450,18 +450,18 @@ namespace LANROREN
 		private void btnTopology_Click(object sender, RoutedEventArgs e)
 		{
 			ToggleButton button = (ToggleButton)sender;
-			int iret = int.Parse(button.Uid);
+			int topologyType = int.Parse(button.Uid);
 			// Clicking the active mode again returns to 0. All toggles are then cleared, so at
 			// most one stays checked.
-			if (iret == m_curtopologyType) {
+			if (topologyType == m_curtopologyType) {
 				m_curtopologyType = 0;
 			}
 			else {
-				m_curtopologyType = iret;
+				m_curtopologyType = topologyType;
 			}
 
 			// 四角トグル(頂点以下を追加)
-			ToggleButton[] dummy = new ToggleButton[]
+			ToggleButton[] topologyButtons = new ToggleButton[]
 			{
 				checkAdd,
 				checkConnect,
@@ -471,7 +471,7 @@ namespace LANROREN
 
 
 			for (int i = 0; i < 4; i++) {
-				dummy[i].IsChecked = false;
+				topologyButtons[i].IsChecked = false;
 			}
 			if (0 != m_curtopologyType) {
 				button.IsChecked = true;
@@ -612,17 +612,17 @@ namespace LANROREN
 			m_dll.SetGLViewPosition(mode);
 
 			// 自転トグル
-			ToggleButton[] dummy = new ToggleButton[]
+			ToggleButton[] spinButtons = new ToggleButton[]
 			{
 				checkVSpin,
 				checkHSpin
 			};
 
-			for (int i = 0; i < dummy.Count(); i++) {
-				dummy[i].IsChecked = false;
+			for (int i = 0; i < spinButtons.Count(); i++) {
+				spinButtons[i].IsChecked = false;
 			}
-			for (int i = 0; i < dummy.Count(); i++) {
-				dummy[i].IsChecked = false;
+			for (int i = 0; i < spinButtons.Count(); i++) {
+				spinButtons[i].IsChecked = false;
 			}
 			// Choosing a fixed view cancels any spin toggle.
 			m_curSpinType = -1;
@@ -638,24 +638,24 @@ namespace LANROREN
 		private void checkSpin_Click(object sender, RoutedEventArgs e)
 		{
 			ToggleButton button = (ToggleButton)sender;
-			int iret = int.Parse(button.Uid);
-			if (iret == m_curSpinType) {
+			int spinType = int.Parse(button.Uid);
+			if (spinType == m_curSpinType) {
 				m_curSpinType = -1;
 			}
 			else {
-				m_curSpinType = iret;
+				m_curSpinType = spinType;
 			}
 
 			// 自転トグル
-			ToggleButton[] dummy = new ToggleButton[]
+			ToggleButton[] spinButtons = new ToggleButton[]
 			{
 				checkVSpin,
 				checkHSpin
 			};
 
 
-			for (int i = 0; i < dummy.Count(); i++) {
-				dummy[i].IsChecked = false;
+			for (int i = 0; i < spinButtons.Count(); i++) {
+				spinButtons[i].IsChecked = false;
 			}
 			if (-1 != m_curSpinType) {
 				button.IsChecked = true;
@@ -664,7 +664,7 @@ namespace LANROREN
 
 			// The library is called with the button Uid both when spin is turned on and when it is
 			// turned off.
-			m_dll.SetGLViewSpin(iret);
+			m_dll.SetGLViewSpin(spinType);
 		}
 		#endregion
 
@@ -755,11 +755,11 @@ namespace LANROREN
 			// ファイルを開くダイアログを表示
 			if (dlg.ShowDialog().ToString() == "OK") {
 				// OKボタンが押されたらモデル切替処理
-				int isAItoMW = 1;
-				// isAItoMW starts at 1 and the library may change it. If it is still 1, the
+				int canReadModel = 1;
+				// canReadModel starts at 1 and the library may change it. If it is still 1, the
 				// application closes so the new model takes effect on restart.
-				m_dll.OnSelectModel(dlg.FileName, ref isAItoMW);
-				if (1 == isAItoMW) {
+				m_dll.OnSelectModel(dlg.FileName, ref canReadModel);
+				if (1 == canReadModel) {
 					MessageBox.Show("Pleast restart this software to apply the selected model.");
 					Close();
 				}
