@@ -91,7 +91,6 @@ namespace LANROREN
 			menuFile.IsEnabled = true;
 			menuExit.Header = "Exit";
 
-			double mainViewWidth = MainViewBorder.ActualWidth;
 			m_curWndLeft = Left;
 			m_curWndTop = Top;
 
@@ -99,7 +98,6 @@ namespace LANROREN
 
 			MainView.Child = owner;
 
-			System.Windows.Forms.Panel owner2 = new System.Windows.Forms.Panel();
 			// Reading Handle creates the native window of the panel. The library is given that
 			// handle as its drawing target.
 			IntPtr owner_handle = owner.Handle;
@@ -168,7 +166,7 @@ namespace LANROREN
 		{
 			// The Uid selects the value sent to the library: 0 is slice position, and 1 to 3 are
 			// the P, R and Y angles.
-			int mode = int.Parse((string)(((Slider)sender).Uid));
+			int mode = int.Parse(((Slider)sender).Uid);
 			Slider slider = (Slider)sender;
 
 			double value = slider.Value;
@@ -608,7 +606,7 @@ namespace LANROREN
 		// GL視点位置変更
 		private void btnGLViewPosition(object sender, RoutedEventArgs e)
 		{
-			int mode = int.Parse((string)((Button)sender).Uid);
+			int mode = int.Parse(((Button)sender).Uid);
 			m_dll.SetGLViewPosition(mode);
 
 			// 自転トグル
@@ -621,9 +619,6 @@ namespace LANROREN
 			for (int i = 0; i < spinButtons.Count(); i++) {
 				spinButtons[i].IsChecked = false;
 			}
-			for (int i = 0; i < spinButtons.Count(); i++) {
-				spinButtons[i].IsChecked = false;
-			}
 			// Choosing a fixed view cancels any spin toggle.
 			m_curSpinType = -1;
 		}
@@ -631,7 +626,7 @@ namespace LANROREN
 		// GL視点自転
 		private void btnGLViewSpin(object sender, RoutedEventArgs e)
 		{
-			int mode = int.Parse((string)((Button)sender).Uid);
+			int mode = int.Parse(((Button)sender).Uid);
 			m_dll.SetGLViewSpin(mode);
 		}
 		// GL視点自転ボタン
@@ -703,7 +698,7 @@ namespace LANROREN
 		// undo-redo
 		private void btnUndoRedo_Click(object sender, RoutedEventArgs e)
 		{
-			int mode = int.Parse((string)((Button)sender).Uid);
+			int mode = int.Parse(((Button)sender).Uid);
 			m_dll.OnUndoRedo(mode);
 		}
 #endregion
@@ -728,7 +723,7 @@ namespace LANROREN
 			//存在しないパスを指定したとき警告を表示する
 			dlg.CheckPathExists = true;
 			// ファイルを保存するダイアログを表示
-			if (dlg.ShowDialog().ToString() == "OK")
+			if (dlg.ShowDialog() == System.Windows.Forms.DialogResult.OK)
 			{
 				// OKボタンが押されたら保存処理
 				m_dll.OnSaveCurrentModel(dlg.FileName);
@@ -753,7 +748,7 @@ namespace LANROREN
 			//存在しないパスが指定されたとき警告を表示する
 			dlg.CheckPathExists = true;
 			// ファイルを開くダイアログを表示
-			if (dlg.ShowDialog().ToString() == "OK") {
+			if (dlg.ShowDialog() == System.Windows.Forms.DialogResult.OK) {
 				// OKボタンが押されたらモデル切替処理
 				int canReadModel = 1;
 				// canReadModel starts at 1 and the library may change it. If it is still 1, the

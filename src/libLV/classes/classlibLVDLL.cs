@@ -88,8 +88,7 @@ namespace libLV.classes
         }
         public int OnExit()
         {
-            int n = libLV_Exit();
-            return n;
+            return libLV_Exit();
         }
         /// <summary>
         /// One signature serves the progress, frame and undo/redo callbacks. strProcess arrives
@@ -126,16 +125,14 @@ namespace libLV.classes
         #region Open
         public int OnOpen()
         {
-            int n = libLV_OnOpen();
-            return n;
+            return libLV_OnOpen();
         }
         [DllImport("libLV.dll", EntryPoint = "libLV_OnOpen")]
         private static extern int libLV_OnOpen();
 
         public int OnOpenCache()
         {
-            int n = libLV_OnOpenCache();
-            return n;
+            return libLV_OnOpenCache();
         }
         [DllImport("libLV.dll", EntryPoint = "libLV_OnOpenCache")]
         private static extern int libLV_OnOpenCache();
@@ -163,8 +160,7 @@ namespace libLV.classes
         #region Render
         public int OnRenderSkeleton()
         {
-            int n = libLV_OnRenderSkeleton();
-            return n;
+            return libLV_OnRenderSkeleton();
         }
 
         [DllImport("libLV.dll", EntryPoint = "libLV_OnRenderSkeleton")]
@@ -172,8 +168,7 @@ namespace libLV.classes
 
         public int OnRenderRotationaxis()
         {
-            int n = libLV_OnRenderRotationaxis();
-            return n;
+            return libLV_OnRenderRotationaxis();
         }
 
         [DllImport("libLV.dll", EntryPoint = "libLV_OnRenderRotationaxis")]
@@ -181,15 +176,13 @@ namespace libLV.classes
 
         public int OnRenderSlice()
         {
-            int n = libLV_OnRenderSlice();
-            return n;
+            return libLV_OnRenderSlice();
         }
         [DllImport("libLV.dll", EntryPoint = "libLV_OnRenderSlice")]
         private static extern int libLV_OnRenderSlice();
         public int OnRenderSurface()
         {
-            int n = libLV_OnRenderSurface();
-            return n;
+            return libLV_OnRenderSurface();
         }
 
         [DllImport("libLV.dll", EntryPoint = "libLV_OnRenderSurface")]
@@ -197,8 +190,7 @@ namespace libLV.classes
 
         public int OnRenderSurfacevertex()
         {
-            int n = libLV_OnRenderSurfacevertex();
-            return n;
+            return libLV_OnRenderSurfacevertex();
         }
 
         [DllImport("libLV.dll", EntryPoint = "libLV_OnRenderSurfacevertex")]
@@ -206,8 +198,7 @@ namespace libLV.classes
 
         public int OnRenderLine()
         {
-            int n = libLV_OnRenderLine();
-            return n;
+            return libLV_OnRenderLine();
         }
 
         [DllImport("libLV.dll", EntryPoint = "libLV_OnRenderLine")]
@@ -216,8 +207,7 @@ namespace libLV.classes
 
         public int OnRenderSkeletonLine()
         {
-            int n = libLV_OnRenderSkeletonLine();
-            return n;
+            return libLV_OnRenderSkeletonLine();
         }
 
         [DllImport("libLV.dll", EntryPoint = "libLV_OnRenderSkeletonLine")]
@@ -226,8 +216,7 @@ namespace libLV.classes
 
         public int OnRenderSkeletonSurfacevertex()
         {
-            int n = libLV_OnRenderSkeletonSurfacevertex();
-            return n;
+            return libLV_OnRenderSkeletonSurfacevertex();
         }
 
         [DllImport("libLV.dll", EntryPoint = "libLV_OnRenderSkeletonSurfacevertex")]
@@ -235,24 +224,21 @@ namespace libLV.classes
 
         public int SetClipPlane(bool isClipPlane)
         {
-            int result = libLV_SetClipPlane(isClipPlane);
-            return result;
+            return libLV_SetClipPlane(isClipPlane);
         }
         [DllImport("libLV.dll", EntryPoint = "libLV_SetClipPlane")]
         private static extern int libLV_SetClipPlane(bool isClipPlane);
 
         public int SetGLViewPosition(int viewPosition)
         {
-            int result = libLV_SetGLViewPosition(viewPosition);
-            return result;
+            return libLV_SetGLViewPosition(viewPosition);
         }
         [DllImport("libLV.dll", EntryPoint = "libLV_SetGLViewPosition")]
         private static extern int libLV_SetGLViewPosition(int viewPosition);
 
         public int SetGLViewSpin(int spinDir)
         {
-            int result = libLV_SetGLViewSpin(spinDir);
-            return result;
+            return libLV_SetGLViewSpin(spinDir);
         }
         [DllImport("libLV.dll", EntryPoint = "libLV_SetGLViewSpin")]
         private static extern int libLV_SetGLViewSpin(int spinDir);
@@ -276,8 +262,7 @@ namespace libLV.classes
 
         public int OnPlayPause()
         {
-            int n = libLV_OnPlayPause();
-            return n;
+            return libLV_OnPlayPause();
         }
 
         [DllImport("libLV.dll", EntryPoint = "libLV_OnPlayPause")]
@@ -325,8 +310,7 @@ namespace libLV.classes
 
         public int OnReadResetCache()
         {
-            int n = libLV_OnReadResetCache();
-            return n;
+            return libLV_OnReadResetCache();
         }
         [DllImport("libLV.dll", EntryPoint = "libLV_OnReadResetCache")]
         private static extern int libLV_OnReadResetCache();
